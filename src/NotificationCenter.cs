@@ -177,7 +177,7 @@ namespace Gartetix.GartetixX.Notify
                     }
                     catch (Exception e)
                     {
-                        ErrorLogger.StaticLogger.Log(ErrorLogLevel.Error, ErrorLogLevel.Error, "Error SendNotification()", e);
+                        ErrorLogger.StaticLogger.Log(ErrorLogLevel.Error, "NotificationCenter.SendNotification()", "Error SendNotification()", e);
                     }
                 }
             }
